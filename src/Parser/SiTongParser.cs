@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.DB.Plumbing;
+using IxbeZo.RevitDev.RevitDataExport.Common;
+using IxbeZo.RevitDev.RevitDataExport.Engine;
+
+namespace IxbeZo.RevitDev.RevitDataExport.Parser
+{
+    /// <summary>
+    /// Cross fittings, limited to the pipe fitting category and matched by name.
+    /// </summary>
+    public class SiTongParser : BaseParser
+    {
+        public override List<BuiltInCategory> FilterCategories => new List<BuiltInCategory> { BuiltInCategory.OST_PipeFitting };
+        public override List<string> FilterRegexes => new List<string> { "四通" };
+
+        public override string GetParserName()
+        {
+            return "四通";
+        }
+
+        /// <summary>
+        /// A non-family-instance element yields an empty list.
+        /// </summary>
+        public override List<Tuple<string, string>> PropertyParse(Element elem)
+        {
+            List<Tuple<string, string>> properties = new List<Tuple<string, string>>();
+
+            if (!(elem is FamilyInstance fi))
+                return properties;
+
+            var conns = MEPHelper.GetConnecters(fi);
+            properties.AddRange(CommonPropertyParse(elem));
+            // A cross fills four keys at most, and the fifth is an empty string.
+            for (int i = 1; i <= 5; i++)//四通只会有5个连接件，因此循环5次
+            {
+                if (conns.Count >= i)
+                {
+                    // A null connector gives a null value instead of an empty string.
+                    properties.Add(new Tuple<string, string>($"连接点{i}", conns[i - 1]?.ElementId.ToString()));
+                }
+                else
+                {
+                    properties.Add(new Tuple<string, string>($"连接点{i}", string.Empty));
+                }
+            }
+
+            return properties;
+        }
+    }
+}
