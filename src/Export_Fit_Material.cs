@@ -22,7 +22,7 @@ namespace IxbeZo.RevitDev.RevitDataExport
             System.IntPtr windowHandle = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
             // The form is modeless and owned by the host main window, so Execute returns while it
             // is still open.
-            form_SystemSelect.Show(new WindowHandle(windowHandle));
+            form_SystemSelect.Show(windowHandle == System.IntPtr.Zero ? null : new WindowHandle(windowHandle));
             return Autodesk.Revit.UI.Result.Succeeded;
         }
     }
