@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -30,8 +31,9 @@ namespace RevitDataExport.Tests
         internal static int Id(Document doc, string name) =>
             new FilteredElementCollector(doc).WhereElementIsNotElementType().ToElements().First(e => e.Name == name).Id.IntegerValue;
 
-        private static T Find<T>(Control root, Func<T, bool> match) where T : Control =>
-            root.Controls.Cast<Control>().SelectMany(c => new[] { c as T }.Concat(new[] { Find(c, match) })).FirstOrDefault(c => c != null && match(c));
+        private static IEnumerable<Control> All(Control root) => root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        private static T Find<T>(Control root, Func<T, bool> match) => All(root).OfType<T>().First(match);
 
         private static Form_SystemSelect Open(Document doc)
         {
