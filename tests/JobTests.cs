@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using IxbeZo.RevitDev.RevitDataExport;
 using IxbeZo.RevitDev.RevitDataExport.Common;
@@ -83,9 +84,38 @@ namespace RevitDataExport.Tests
         }
 
         [Fact]
+        public void Export_GivesAPipeWithoutALengthParameterItsRow()
+        {
+            var doc = new Document();
+            var level = doc.Add(new Level { Name = "1F" });
+            var fire = Host.AddSystem(doc, "湿式消火栓系统");
+            var tank = Host.Place(fire, level, "消防水箱", BuiltInCategory.OST_MechanicalEquipment, new XYZ(0, 0, 10));
+            var pipe = doc.Add(new Pipe { Name = "标准", Category = new Category(BuiltInCategory.OST_PipeCurves), LevelId = level.Id, Location = new LocationCurve(Line.CreateBound(new XYZ(0, 0, 10), new XYZ(10, 0, 10))), Diameter = 0.5 });
+            Host.Join(fire, tank, pipe, new XYZ(0, 0, 10));
+            var form = Open(doc);
+            Run(form, 0, "导出");
+
+            Assert.Equal("0", Grid(form, "管道").Rows[0].Cells["长度"].Value);
+        }
+
+        [Fact]
         public void Check_PassesAWholeModel()
         {
             Assert.Equal("检查通过", Run(Open(model), 0, "导出", "检查"));
+        }
+
+        [Fact]
+        public void Check_PassesATankWithoutLevelsBesideOneWithThem()
+        {
+            var doc = new Document();
+            var level = doc.Add(new Level { Name = "1F" });
+            var fire = Host.AddSystem(doc, "湿式消火栓系统");
+            var full = Host.Place(fire, level, "消防水箱", BuiltInCategory.OST_MechanicalEquipment, new XYZ(0, 0, 10));
+            full.AddParameter(new Parameter("水位", 3.5));
+            var empty = Host.Place(fire, level, "消防水箱", BuiltInCategory.OST_MechanicalEquipment, new XYZ(20, 0, 10));
+            Host.AddPipe(fire, level, full, empty, 100);
+
+            Assert.Equal("检查通过", Run(Open(doc), 0, "导出", "检查"));
         }
 
         [Fact]

@@ -56,10 +56,10 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
                 );
             }
 
-            // Only the tank list decides the missing-source failure; t2 is not consulted.
+            // Either a tank or a reservoir counts as the water source.
             var t1 = model.Tanks.Any();
             var t2 = model.Reservos.Any();
-            if (!t1)
+            if (!t1 && !t2)
             {
                 result.Result = false;
                 // The "0" ID is a placeholder because the failure concerns the whole model and not
@@ -158,17 +158,15 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
                         switch (dataGridViewColumn.HeaderText)
                         {
                             case "系统类型":
-                                // An empty cell has a null Value, so these ToString calls throw
-                                // and abort the whole export.
-                                pipe.SystemType = dataGridViewCell.Value.ToString();
+                                pipe.SystemType = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "包围框":
-                                pipe.PositionJson = dataGridViewCell.Value.ToString();
+                                pipe.PositionJson = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "楼层":
-                                pipe.Floor = dataGridViewCell.Value.ToString();
+                                pipe.Floor = Convert.ToString(dataGridViewCell.Value);
                                 break;
                         }
                     }
@@ -207,11 +205,11 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
                         switch (dataGridViewColumn.HeaderText)
                         {
                             case "系统类型":
-                                nozzle.SystemType = dataGridViewCell.Value.ToString();
+                                nozzle.SystemType = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "包围框":
-                                nozzle.PositionJson = dataGridViewCell.Value.ToString();
+                                nozzle.PositionJson = Convert.ToString(dataGridViewCell.Value);
 
                                 break;
 
@@ -230,7 +228,7 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
                                 break;
 
                             case "楼层":
-                                nozzle.Floor = dataGridViewCell.Value.ToString();
+                                nozzle.Floor = Convert.ToString(dataGridViewCell.Value);
                                 break;
                         }
                     }
@@ -262,15 +260,15 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
                         switch (dataGridViewColumn.HeaderText)
                         {
                             case "系统类型":
-                                pump.SystemType = dataGridViewCell.Value.ToString();
+                                pump.SystemType = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "包围框":
-                                pump.PositionJson = dataGridViewCell.Value.ToString();
+                                pump.PositionJson = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "楼层":
-                                pump.Floor = dataGridViewCell.Value.ToString();
+                                pump.Floor = Convert.ToString(dataGridViewCell.Value);
                                 break;
                         }
                     }
@@ -302,16 +300,16 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
                         switch (dataGridViewColumn.HeaderText)
                         {
                             case "系统类型":
-                                node.SystemType = dataGridViewCell.Value.ToString();
+                                node.SystemType = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "包围框":
-                                node.PositionJson = dataGridViewCell.Value.ToString();
+                                node.PositionJson = Convert.ToString(dataGridViewCell.Value);
 
                                 break;
 
                             case "楼层":
-                                node.Floor = dataGridViewCell.Value.ToString();
+                                node.Floor = Convert.ToString(dataGridViewCell.Value);
                                 break;
                         }
                     }
@@ -343,27 +341,27 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
                         switch (dataGridViewColumn.HeaderText)
                         {
                             case "系统类型":
-                                node.SystemType = dataGridViewCell.Value.ToString();
+                                node.SystemType = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "包围框":
-                                node.PositionJson = dataGridViewCell.Value.ToString();
+                                node.PositionJson = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "水位":
-                                node.InitLevel = float.Parse(dataGridViewCell.Value.ToString());
+                                node.InitLevel = dataGridViewCell.Value != null ? float.Parse(dataGridViewCell.Value.ToString()) : 0;
                                 break;
 
                             case "最低水位":
-                                node.MinLevel = float.Parse(dataGridViewCell.Value.ToString());
+                                node.MinLevel = dataGridViewCell.Value != null ? float.Parse(dataGridViewCell.Value.ToString()) : 0;
                                 break;
 
                             case "最高水位":
-                                node.MaxLevel = float.Parse(dataGridViewCell.Value.ToString());
+                                node.MaxLevel = dataGridViewCell.Value != null ? float.Parse(dataGridViewCell.Value.ToString()) : 0;
                                 break;
 
                             case "楼层":
-                                node.Floor = dataGridViewCell.Value.ToString();
+                                node.Floor = Convert.ToString(dataGridViewCell.Value);
                                 break;
                         }
                     }
@@ -398,34 +396,34 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
                         switch (dataGridViewColumn.HeaderText)
                         {
                             case "系统类型":
-                                node.SystemType = dataGridViewCell.Value.ToString();
+                                node.SystemType = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "包围框":
-                                node.PositionJson = dataGridViewCell.Value.ToString();
+                                node.PositionJson = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "楼层":
-                                node.Floor = dataGridViewCell.Value.ToString();
+                                node.Floor = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "连接点1":
-                                node.Node1 = dataGridViewCell.Value.ToString();
+                                node.Node1 = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "连接点2":
-                                node.Node2 = dataGridViewCell.Value.ToString();
+                                node.Node2 = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "连接点3":
                                 // Extra connection points are joined onto Node1 with commas, for
                                 // example "12" then "12,34" after connection point 3, so Node1 can
                                 // hold several IDs.
-                                node.Node1 = node.Node1 + "," + dataGridViewCell.Value.ToString();
+                                node.Node1 = node.Node1 + "," + Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "连接点4":
-                                node.Node1 = node.Node1 + "," + dataGridViewCell.Value.ToString();
+                                node.Node1 = node.Node1 + "," + Convert.ToString(dataGridViewCell.Value);
                                 break;
                         }
                     }
@@ -457,15 +455,15 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
                         switch (dataGridViewColumn.HeaderText)
                         {
                             case "系统类型":
-                                valve.SystemType = dataGridViewCell.Value.ToString();
+                                valve.SystemType = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "包围框":
-                                valve.PositionJson = dataGridViewCell.Value.ToString();
+                                valve.PositionJson = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "楼层":
-                                valve.Floor = dataGridViewCell.Value.ToString();
+                                valve.Floor = Convert.ToString(dataGridViewCell.Value);
                                 break;
 
                             case "直径":
@@ -492,15 +490,15 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
                 switch (dataGridViewColumn.HeaderText)
                 {
                     case "名称":
-                        node.Name = dataGridViewCell.Value.ToString();
+                        node.Name = Convert.ToString(dataGridViewCell.Value);
                         break;
 
                     case "ID":
-                        node.ID = dataGridViewCell.Value.ToString();
+                        node.ID = Convert.ToString(dataGridViewCell.Value);
                         break;
 
                     case "包围框":
-                        string json = dataGridViewCell.Value.ToString();
+                        string json = Convert.ToString(dataGridViewCell.Value);
                         var pj = JsonHelper.ToObject<PositionModel>(json);
                         // The bounding-box centre z is divided by 1000, so a centre at 3000 gives
                         // an elevation of 3.0; X and Y are kept unscaled.
@@ -523,23 +521,23 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
                 switch (dataGridViewColumn.HeaderText)
                 {
                     case "名称":
-                        link.Name = dataGridViewCell.Value.ToString();
+                        link.Name = Convert.ToString(dataGridViewCell.Value);
                         break;
 
                     case "ID":
-                        link.ID = dataGridViewCell.Value.ToString();
+                        link.ID = Convert.ToString(dataGridViewCell.Value);
                         break;
                 }
 
                 // These columns match on Contains rather than equality, so any header that holds
                 // the text, such as one with a unit suffix, is also read.
-                if (dataGridViewColumn.HeaderText.Contains("连接点1")) link.Node1 = dataGridViewCell.Value.ToString();
-                if (dataGridViewColumn.HeaderText.Contains("连接点2")) link.Node2 = dataGridViewCell.Value.ToString();
+                if (dataGridViewColumn.HeaderText.Contains("连接点1")) link.Node1 = Convert.ToString(dataGridViewCell.Value);
+                if (dataGridViewColumn.HeaderText.Contains("连接点2")) link.Node2 = Convert.ToString(dataGridViewCell.Value);
                 if (dataGridViewColumn.HeaderText.Contains("直径")) link.Diameter = float.Parse(dataGridViewCell.Value.ToString());
                 if (dataGridViewColumn.HeaderText.Contains("长度")) link.Length = float.Parse(dataGridViewCell.Value.ToString());
                 // An empty specific-friction cell is read as 0; empty diameter or length cells
                 // make float.Parse throw.
-                if (dataGridViewColumn.HeaderText.Contains("比摩阻")) link.Roughness = float.Parse(dataGridViewCell.Value.ToString() == "" ? "0" : dataGridViewCell.Value.ToString());
+                if (dataGridViewColumn.HeaderText.Contains("比摩阻")) link.Roughness = float.Parse(Convert.ToString(dataGridViewCell.Value) == "" ? "0" : Convert.ToString(dataGridViewCell.Value));
             }
             return link;
         }

@@ -82,14 +82,14 @@ namespace IxbeZo.RevitDev.RevitDataExport.Parser
                 StaticUtils.FeetToMM(((MEPCurve)pipe).Diameter).ToString()));
 
 
-            // The length is read as its display string and then parsed, so the string must hold a
-            // plain decimal number.
-            string length = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsString(pipe, "长度").ToString();
+            // The length is read in feet and converted like the diameter; a missing parameter
+            // gives 0.
+            double? length = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(pipe, "长度", null);
 
 
             // Divided by 1000, so a value of 2500 is written as 2.5.
             properties.Add(new Tuple<string, string>("长度",
-                (decimal.Parse(length) / 1000).ToString()));
+                (StaticUtils.FeetToMM(length) / 1000).ToString()));
 
 
 

@@ -37,7 +37,7 @@ namespace IxbeZo.RevitDev.RevitDataExport.Utils
             FilteredElementCollector filteredElementCollector = new FilteredElementCollector(_doc);
 
             // Non-model categories are skipped when isModel is true; if every category is skipped,
-            // the OR filter is built from an empty list.
+            // no element can pass.
             if (categories != null)
             {
                 List<ElementFilter> categoryFilterList = new List<ElementFilter>();
@@ -52,6 +52,9 @@ namespace IxbeZo.RevitDev.RevitDataExport.Utils
 
                     categoryFilterList.Add(elementCategoryFilter);
                 }
+
+                if (!categoryFilterList.Any())
+                    return new List<Element>();
 
                 var catesFilter = new LogicalOrFilter(categoryFilterList);
 
