@@ -29,15 +29,15 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
             List<string> nodes = new List<string>();
             nodes.AddRange(model.Pipes.Select(c => c.Node2).ToList());
             nodes.AddRange(model.Pipes.Select(c => c.Node1).ToList());
-            // jns is built but not read by any rule below.
-            List<string> jns = model.Junctions.Select(c => c.ID).ToList();
+            // junctionIds is built but not read by any rule below.
+            List<string> junctionIds = model.Junctions.Select(c => c.ID).ToList();
 
             // A pipe with an empty or null endpoint cannot join the network.
-            var pp = model.Pipes.Where(c => string.IsNullOrEmpty(c.Node1) || string.IsNullOrEmpty(c.Node2));
-            if (pp.Any())
+            var unconnectedPipes = model.Pipes.Where(c => string.IsNullOrEmpty(c.Node1) || string.IsNullOrEmpty(c.Node2));
+            if (unconnectedPipes.Any())
             {
                 result.Result = false;
-                pp.ToList().ForEach(c =>
+                unconnectedPipes.ToList().ForEach(c =>
                 {
                     result.FailList.Add(new FailModel() { ID = c.ID, Name = c.Name, Type = Hydro.Core.ObjectEnum.FailType.连接件类型错误, ModelName = "管道", FailReason = "缺少Node1或Node2连接属性" });
                 }
@@ -47,19 +47,19 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
 
             // A nozzle linked only to a fitting or valve also fails here, because only pipe
             // endpoints are searched.
-            var np = model.Nozzles.Where(c => !nodes.Contains(c.ID));
-            if (np.Any())
+            var unconnectedNozzles = model.Nozzles.Where(c => !nodes.Contains(c.ID));
+            if (unconnectedNozzles.Any())
             {
                 result.Result = false;
-                np.ToList().ForEach(c =>
+                unconnectedNozzles.ToList().ForEach(c =>
                 result.FailList.Add(new FailModel() { ID = c.ID, Name = c.Name, Type = Hydro.Core.ObjectEnum.FailType.喷淋连接件错误, ModelName = "喷淋", FailReason = "喷头只能连接管道" })
                 );
             }
 
             // Either a tank or a reservoir counts as the water source.
-            var t1 = model.Tanks.Any();
-            var t2 = model.Reservos.Any();
-            if (!t1 && !t2)
+            var hasTank = model.Tanks.Any();
+            var hasReservoir = model.Reservos.Any();
+            if (!hasTank && !hasReservoir)
             {
                 result.Result = false;
                 // The "0" ID is a placeholder because the failure concerns the whole model and not

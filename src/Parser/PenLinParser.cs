@@ -61,16 +61,16 @@ namespace IxbeZo.RevitDev.RevitDataExport.Parser
                 }
             }
             // The parameter is read under the name "K 系数_x", but the exported key is "K系数".
-            double? luJing = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(elem, "K 系数_x");
+            double? kFactor = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(elem, "K 系数_x");
             // This default is written whenever the parameter is missing, so the key is always
             // present.
-            string lj = "161.4";
-            if (luJing.HasValue)
+            string kFactorText = "161.4";
+            if (kFactor.HasValue)
             {
                 // Rounded to two decimals, e.g. 80.456 becomes "80.46".
-                lj = luJing.Value.ToString("f2");
+                kFactorText = kFactor.Value.ToString("f2");
             }
-            properties.Add(new Tuple<string, string>("K系数", lj));
+            properties.Add(new Tuple<string, string>("K系数", kFactorText));
             return properties;
         }
     }

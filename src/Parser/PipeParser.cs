@@ -102,12 +102,12 @@ namespace IxbeZo.RevitDev.RevitDataExport.Parser
             double? velocity = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(pipe, "流速", null);
             properties.Add(new Tuple<string, string>("流速", velocity.ToString()));
 
-            double? hf = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(pipe, "压力损失", null);
+            double? pressureLoss = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(pipe, "压力损失", null);
 
-            properties.Add(new Tuple<string, string>("压力损失", hf.ToString()));
+            properties.Add(new Tuple<string, string>("压力损失", pressureLoss.ToString()));
 
-            double? iff = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(pipe, "比摩阻", null);
-            properties.Add(new Tuple<string, string>("比摩阻",  iff.ToString()));
+            double? specificFriction = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(pipe, "比摩阻", null);
+            properties.Add(new Tuple<string, string>("比摩阻",  specificFriction.ToString()));
 
             return properties;
         }

@@ -63,21 +63,21 @@ namespace IxbeZo.RevitDev.RevitDataExport.Parser
 
             // Each level is added only when the parameter has a value, so these keys may be
             // missing, unlike the pipe values, which are always written.
-            double? high = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(elem, "水位");
-            if (high.HasValue)
+            double? level = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(elem, "水位");
+            if (level.HasValue)
             {
                 // Two-decimal formatting, e.g. 3.456 becomes "3.46".
-                properties.Add(new Tuple<string, string>("水位", high.Value.ToString("f2")));
+                properties.Add(new Tuple<string, string>("水位", level.Value.ToString("f2")));
             }
-            double? lowest = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(elem, "最低水位");
-            if (lowest.HasValue)
+            double? lowestLevel = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(elem, "最低水位");
+            if (lowestLevel.HasValue)
             {
-                properties.Add(new Tuple<string, string>("最低水位", lowest.Value.ToString("f2")));
+                properties.Add(new Tuple<string, string>("最低水位", lowestLevel.Value.ToString("f2")));
             }
-            double? most = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(elem, "最高水位");
-            if (most.HasValue)
+            double? highestLevel = Braletor.Revit.Utility.ParameterOperator.GetParameterValueAsDouble(elem, "最高水位");
+            if (highestLevel.HasValue)
             {
-                properties.Add(new Tuple<string, string>("最高水位", most.Value.ToString("f2")));
+                properties.Add(new Tuple<string, string>("最高水位", highestLevel.Value.ToString("f2")));
             }
             return properties;
         }

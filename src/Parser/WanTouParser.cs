@@ -29,9 +29,9 @@ namespace IxbeZo.RevitDev.RevitDataExport.Parser
         {
             List<Tuple<string, string>> properties = new List<Tuple<string, string>>();
 
-            var elemes = elem.Document.GetElement(elem.Id);//暂时性的解决方案，因为在生成弯头的时候新建的弯头没有任何连接件
+            var elementInDocument = elem.Document.GetElement(elem.Id);//暂时性的解决方案，因为在生成弯头的时候新建的弯头没有任何连接件
             // If the id no longer resolves to a family instance, the result is an empty list.
-            if (!(elemes is FamilyInstance fi))
+            if (!(elementInDocument is FamilyInstance fi))
                 return properties;
 
             var conns = MEPHelper.GetConnecters(fi);

@@ -89,11 +89,11 @@ namespace IxbeZo.RevitDev.RevitDataExport.Utils
             }
 
             // The collector is enumerated twice, and the id list is built but never used.
-            var retcheck = filteredElementCollector.ToElements()?.ToList();
+            var elements = filteredElementCollector.ToElements()?.ToList();
 
             var eleIds = filteredElementCollector.ToElementIds()?.ToList();
 
-            return retcheck;
+            return elements;
         }
     }
 }
