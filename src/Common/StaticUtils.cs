@@ -20,8 +20,7 @@ namespace IxbeZo.RevitDev.RevitDataExport.Common
             }
             try
             {
-                var lenghth = UnitUtils.ConvertFromInternalUnits(Convert.ToDouble(obj), UnitTypeId.Millimeters);
-                return lenghth;
+                return UnitUtils.ConvertFromInternalUnits(Convert.ToDouble(obj), UnitTypeId.Millimeters);
             }
             catch (Exception)
             {

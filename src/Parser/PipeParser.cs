@@ -62,7 +62,7 @@ namespace IxbeZo.RevitDev.RevitDataExport.Parser
             }
             // Endpoints are written only when the location is a curve; otherwise the key is left
             // out entirely.
-            var curve = ((Element)pipe).Location as LocationCurve;
+            var curve = pipe.Location as LocationCurve;
 
             if (curve != null)
             {
@@ -79,7 +79,7 @@ namespace IxbeZo.RevitDev.RevitDataExport.Parser
                     JsonHelper.ToJson(xyzPoint)));
             }
             properties.Add(new Tuple<string, string>("直径",
-                StaticUtils.FeetToMM(((MEPCurve)pipe).Diameter).ToString()));
+                StaticUtils.FeetToMM(pipe.Diameter).ToString()));
 
 
             // The length is read in feet and converted like the diameter; a missing parameter

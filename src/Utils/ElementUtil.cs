@@ -74,7 +74,7 @@ namespace IxbeZo.RevitDev.RevitDataExport.Utils
 
                 // Classes are OR-combined with each other, then AND-combined with the category
                 // filter.
-                var catesFilter = new LogicalOrFilter(typeFilterList) as ElementFilter;
+                var catesFilter = new LogicalOrFilter(typeFilterList);
 
                 filteredElementCollector = filteredElementCollector.WherePasses(catesFilter);
             }

@@ -45,7 +45,7 @@ namespace Braletor.Revit.Utility
             //判断element是类型还是实例
             if (element is ElementType)
             {
-                return GetParameterByName(element as ElementType, parameterName);
+                return GetParameterByName(element, parameterName);
             }
 
             //先找实例上是否存在
